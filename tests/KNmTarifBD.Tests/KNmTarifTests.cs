@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace KNmTarifBD.Tests
@@ -89,7 +90,8 @@ namespace KNmTarifBD.Tests
             Assert.Contains("DROP TABLE CENTROS", error);
 
             kactus.ActualizarSalidas("NOMINA");
-            lock (server.Output) Assert.Contains("ActualizarSalidas NOMINA", server.Output.ToString());
+            // The server's output reaches the test through an asynchronous pipe, so it may come after the reply.
+            Assert.True(SpinWait.SpinUntil(() => { lock (server.Output) return server.Output.ToString().Contains("ActualizarSalidas NOMINA"); }, 10000));
         }
 
         [Fact]
