@@ -7,7 +7,7 @@ namespace KNmTarifBD
    ComVisible(true)]
     public interface IKNmTarif
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         #region FUNCION
 
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);

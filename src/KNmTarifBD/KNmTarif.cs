@@ -18,8 +18,8 @@ namespace KNmTarifBD
         private Object g_data_out;
         private String g_Txterror;
 
-        private String g_valueA;
-        private String g_valueB;
+        private String g_host;
+        private String g_port;
 
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -512,17 +512,17 @@ namespace KNmTarifBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             { throw new COMException(g_Txterror); }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<ServiceReference.IKNmTarifWCF> oServiceWrapper = new ServiceWrapper<ServiceReference.IKNmTarifWCF>(valueA,valueB);
+            g_host = host;
+            g_port = port;
+            ServiceWrapper<ServiceReference.IKNmTarifWCF> oServiceWrapper = new ServiceWrapper<ServiceReference.IKNmTarifWCF>(host,port);
             com = oServiceWrapper.Channel;
         }
 
