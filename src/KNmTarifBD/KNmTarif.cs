@@ -44,7 +44,7 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 loReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -57,7 +57,7 @@ namespace KNmTarifBD
                     return loReturn;
                 }
             }
-            catch (TimeoutException tout)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 loReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -105,14 +105,14 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 loReturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lParams, ref OwnerData);
                 Params = "";
                 return loReturn;
             }
-            catch (TimeoutException tout)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 loReturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lParams, ref OwnerData);
@@ -146,7 +146,7 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, lData);
@@ -171,7 +171,7 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -196,7 +196,7 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -221,7 +221,7 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -480,7 +480,7 @@ namespace KNmTarifBD
             {
                 throw new COMException(fault.Message);
             }
-            catch (CommunicationException comm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 Object[] pDataINa = (Object[])(pDataIN);
@@ -489,7 +489,7 @@ namespace KNmTarifBD
                 pDataOUT = pDataOuta;
                 return result;
             }
-            catch (TimeoutException timeo)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 Object[] pDataINa = (Object[])(pDataIN);
