@@ -268,12 +268,9 @@ namespace KNmTarifBD
             try
             {
                 g_data_in = p_data_in;
-                Object[] pDataIN = (Object[])(p_data_in);
                 Object[] pDataOUT;
-                String pStError;
-                int liResult = com.ProgramLogin(pDataIN, out pDataOUT, out pStError);
+                int liResult = com.ProgramLogin((Object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
-                p_txtError = pStError;
                 return liResult;
                 
             }
@@ -342,8 +339,7 @@ namespace KNmTarifBD
 
             try
             {
-                DateTime result = com.BuscarFechaServidor();
-                return result;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException fault)
             {
@@ -392,9 +388,8 @@ namespace KNmTarifBD
 
             try
             {
-                Object[] pArrProgramaIN = (Object[])(pArrPrograma);
                 Object[] lpSalida;
-                com.BuscarPathProgramaArreglo(pArrProgramaIN, pStParams, pStTipUsua, pStCodUsua, out lpSalida);
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out lpSalida);
                 pDataOUT = lpSalida;
             }
             catch (FaultException fault)
@@ -419,9 +414,7 @@ namespace KNmTarifBD
             try
             {
                 
-                Object[] pDataINa = (Object[])(pDataIN);
-                int result = com.GenerarRMT(pDataINa);
-                return result;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -444,8 +437,7 @@ namespace KNmTarifBD
         {
             try
             {
-                Object[] pDataINa = (Object[])(pDataIN);
-                com.AsignaEmpresa(pDataINa);
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -470,9 +462,8 @@ namespace KNmTarifBD
 
             try
             {
-                Object[] pDataINa = (Object[])(pDataIN);
                 Object[] pDataOuta;
-                int result = com.EjecutarSQL(pDataINa, out pDataOuta, out pStError);
+                int result = com.EjecutarSQL((Object[])pDataIN, out pDataOuta, out pStError);
                 pDataOUT = pDataOuta;
                 return result;
             }
@@ -483,18 +474,16 @@ namespace KNmTarifBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object[] pDataINa = (Object[])(pDataIN);
                 Object[] pDataOuta;
-                int result = com.EjecutarSQL(pDataINa, out pDataOuta, out pStError);
+                int result = com.EjecutarSQL((Object[])pDataIN, out pDataOuta, out pStError);
                 pDataOUT = pDataOuta;
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                Object[] pDataINa = (Object[])(pDataIN);
                 Object[] pDataOuta;
-                int result = com.EjecutarSQL(pDataINa, out pDataOuta, out pStError);
+                int result = com.EjecutarSQL((Object[])pDataIN, out pDataOuta, out pStError);
                 pDataOUT = pDataOuta;
                 return result;
             }
@@ -522,8 +511,7 @@ namespace KNmTarifBD
 
             g_host = host;
             g_port = port;
-            ServiceWrapper<ServiceReference.IKNmTarifWCF> oServiceWrapper = new ServiceWrapper<ServiceReference.IKNmTarifWCF>(host,port);
-            com = oServiceWrapper.Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmTarifWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -536,7 +524,7 @@ namespace KNmTarifBD
         {
             if (com != null)
             {
-                IClientChannel channel = (IClientChannel)(object)com;
+                IClientChannel channel = (IClientChannel)com;
                 if (channel.State == CommunicationState.Faulted)
                 {
                     channel.Abort();
