@@ -518,7 +518,7 @@ namespace KNmTarifBD
         {
         }
 
-        #region IDispose Members
+        #region IDisposable Members
 
         public void Dispose()
         {
